@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Engine
+{
+    public partial class App : Application
+    {
+    }
+}
