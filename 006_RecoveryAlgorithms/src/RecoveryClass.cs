@@ -46,6 +46,7 @@ namespace RecoveryAlgorithms
                 builder.AppendLine(recoveredMessage.Text);
 
                 builder.AppendLine("===========|");
+                System.Console.WriteLine(builder.ToString());
             }
         }
     }

@@ -46,20 +46,20 @@ namespace RecoveryAlgorithms.Utils
                     // A set high bit means another byte follows; at most 9 bytes are read.
                     if (GetBit(varIntArray[i], 0) && i < offset + 8) //7th bit is one
                     {
-                        // Each continuation byte is added times 128, not shifted in, so 0x81 0x01
-                        // gives {129, 2}.
-                        value += (varIntArray[i] - 128) * 0x80;
+                        // Each continuation byte gives the next 7 bits, most significant first, so
+                        // 0x81 0x01 gives {129, 2}.
+                        value = (value << 7) + (varIntArray[i] - 128);
                     }
                     else
                     {
                         if (GetBit(varIntArray[i], 0) && i == offset + 8) //if 8th byte then all bits must be interpreted as such
                         {
-                            value += varIntArray[i];
+                            value = (value << 8) + varIntArray[i];
                             consumed = true;
                         }
                         else
                         {
-                            value += varIntArray[i];
+                            value = (value << 7) + varIntArray[i];
                             consumed = true;
                         }
                     }
