@@ -140,11 +140,12 @@ namespace RecoveryAlgorithms.Services
         /// </summary>
         public void ParseHeaderAndData(byte[] page, int offset)
         {
+            var headers = TablePatterns.Select(p => p.Header()).ToList();
             for (var position = offset; position < page.Length; position++)
             {
-                foreach (var tablePattern in TablePatterns)
+                for (var i = 0; i < TablePatterns.Count; i++)
                 {
-                    var info = MatchHeader(page, position, tablePattern);
+                    var info = MatchHeader(page, position, TablePatterns[i], headers[i]);
                     if (info == null)
                     {
                         continue;
@@ -165,9 +166,8 @@ namespace RecoveryAlgorithms.Services
         /// hold no bytes (the rowid's NULL), it is also tried as overwritten, since the freeblock
         /// header takes the first four bytes of a deleted cell.
         /// </summary>
-        private static SQLiteTableHeaderInfo MatchHeader(byte[] page, int position, SQLiteSignature.TablePattern tablePattern)
+        private static SQLiteTableHeaderInfo MatchHeader(byte[] page, int position, SQLiteSignature.TablePattern tablePattern, List<int[]> columns)
         {
-            var columns = tablePattern.Header();
             var info = ReadSerialTypes(page, position, columns, 0);
             if (info == null && columns[0].Contains(0))
             {
