@@ -17,6 +17,9 @@ namespace Root
             return _brand != "";
         }
 
+        /// <summary>
+        /// The brand as the phone reports it, or in upper case.
+        /// </summary>
         public string GetDeviceBrand(bool upperCase)
         {
             return upperCase ? _brand.ToUpper() : _brand;
