@@ -104,7 +104,8 @@ namespace Scan
         }
 
         /// <summary>
-        /// The first product whose name the phone's brand or model holds.
+        /// The first product whose name the phone's brand or model holds; the first product, HTC,
+        /// when none does (every pattern of the signatures lists every product).
         /// </summary>
         private static AndroidProducts GetProduct()
         {

@@ -27,7 +27,7 @@ namespace RecoveryAlgorithms.Services
         public List<SQLiteSignature.TablePattern> TablePatterns { get; set; }
         public List<T> Recovered { get; private set; }
         public List<T> RecoveredFiltered { get; private set; }
-        public SQLiteHeader Header { get; private set; }
+        private SQLiteHeader _header;
 
         private HashSet<int> _freelistPages = new HashSet<int>();
         private int _pageNumber;
@@ -55,7 +55,7 @@ namespace RecoveryAlgorithms.Services
             var file = File.ReadAllBytes(path);
 
             var pageSize = BigEndianBitConverter.ToUInt16(file, 16);
-            Header = new SQLiteHeader
+            _header = new SQLiteHeader
             {
                 SqliteDatabaseFileFullPath = path,
                 Signature = Encoding.ASCII.GetString(file, 0, 15),
@@ -66,15 +66,15 @@ namespace RecoveryAlgorithms.Services
                 TotalNumberOfFreelistPagesBytestotalNumberOfFreelistPages = BigEndianBitConverter.ToInt32(file, 36),
                 HighestNumberedRootPageNumber = BigEndianBitConverter.ToInt32(file, 52)
             };
-            Header.IsAutoVacuum = Header.HighestNumberedRootPageNumber != 0;
+            _header.IsAutoVacuum = _header.HighestNumberedRootPageNumber != 0;
 
-            var pages = (int)(file.Length / Header.PageSize);
+            var pages = (int)(file.Length / _header.PageSize);
             ReadFreelist(file, pages);
 
             for (_pageNumber = 1; _pageNumber <= pages; _pageNumber++)
             {
-                var page = new byte[Header.PageSize];
-                Array.Copy(file, (long)(_pageNumber - 1) * Header.PageSize, page, 0, Header.PageSize);
+                var page = new byte[_header.PageSize];
+                Array.Copy(file, (long)(_pageNumber - 1) * _header.PageSize, page, 0, _header.PageSize);
                 ProcessSQLitePage(ref page);
             }
         }
@@ -85,12 +85,12 @@ namespace RecoveryAlgorithms.Services
         private void ReadFreelist(byte[] file, int pages)
         {
             _freelistPages.Clear();
-            var trunk = Header.PageNumberOfFirstFreelistTrunkPage;
+            var trunk = _header.PageNumberOfFirstFreelistTrunkPage;
             while (trunk > 0 && trunk <= pages && _freelistPages.Add(trunk))
             {
-                var start = (trunk - 1) * Header.PageSize;
+                var start = (trunk - 1) * _header.PageSize;
                 var leaves = BigEndianBitConverter.ToInt32(file, start + 4);
-                for (var i = 0; i < leaves && 8 + 4 * i < Header.PageSize; i++)
+                for (var i = 0; i < leaves && 8 + 4 * i < _header.PageSize; i++)
                 {
                     _freelistPages.Add(BigEndianBitConverter.ToInt32(file, start + 8 + 4 * i));
                 }
