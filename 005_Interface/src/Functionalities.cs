@@ -1659,8 +1659,8 @@ namespace Interface
         public void Unroot()
         {
             // The working directory is taken from the current directory, not the program's folder,
-            // so the batch file is only found when the program runs from its own folder. Start
-            // does not wait, so the event is reported before the batch file finishes.
+            // so the batch file is only found when the program runs from its own folder. It waits
+            // for the batch file to end, so the event is reported after the phone is unrooted.
             Process proc = new System.Diagnostics.Process();
             ProcessStartInfo procStartInfo = new System.Diagnostics.ProcessStartInfo("unroot.bat");
             procStartInfo.WorkingDirectory = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "adbRoot");
@@ -1671,6 +1671,7 @@ namespace Interface
             procStartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
             proc.StartInfo = procStartInfo;
             proc.Start();
+            proc.WaitForExit();
             _mixPanel.BackgroundWorkerMixPanel(_mixPanel.UnRooted);
         }
 

@@ -150,10 +150,11 @@ namespace Interface
             btn.Click += (sender, e) => this._uiInterCh.MainBtnOn_event(sender, e, this);
             btn.MouseLeave += (sender, e) =>  this._uiInterCh.MainBtnDefault_event(sender, e, this);
 
-            // Click handlers run in the order they were added, so the process kill runs after
-            // MainBtnOn_event.
+            // Click handlers run in the order they were added, so the unroot and then the process
+            // kill run after MainBtnOn_event.
             if (btn.Name == "Close")
             {
+                btn.Click += (sender, e) => _functionalities.Unroot();
                 KillRunningProcesses killProcesses = new KillRunningProcesses();
                 btn.Click += (sender, e) => killProcesses.Kill();
             }
@@ -253,6 +254,7 @@ namespace Interface
             // Main Menu buttons
             activate.Click += _functionalities.Activate;
             purchase.Click += _functionalities.Purchase;
+            CartButton.Click += _functionalities.Purchase;
             help.Click += _functionalities.Help;
             feedback.Click += _functionalities.Feedback;
             share.Click += _functionalities.Share;
