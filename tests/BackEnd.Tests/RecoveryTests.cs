@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using RecoveryAlgorithms;
 using RecoveryAlgorithms.Models;
 using RecoveryAlgorithms.Services;
 using RecoveryAlgorithms.Utils;
@@ -37,6 +39,25 @@ namespace BackEnd.Tests
             Assert.Equal(LocalDate(SmsDatabase.Date), found[0].FormattedDate);
             Assert.Equal(LocalDate(SmsDatabase.Date + 60000), found[1].FormattedDate);
             Assert.All(found, m => Assert.True(m.Recovered));
+        }
+
+        [Fact]
+        public void Main_PrintsABlockForEachDeletedMessageOfTheSample()
+        {
+            // Main opens .\Resources\... under the current folder; where a backslash is no
+            // separator, the sample is copied under that very name.
+            if (!File.Exists(RecoveryClass.ConnectionString()))
+            {
+                File.Copy(Path.Combine("Resources", "mmssmsEmulatorGalaxyNexus40.db"), RecoveryClass.ConnectionString());
+            }
+            var output = new StringWriter();
+            Console.SetOut(output);
+            typeof(RecoveryClass).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+
+            var printed = output.ToString();
+            Assert.Equal(3, printed.Split(new[] { "|====" }, StringSplitOptions.None).Length - 1);
+            Assert.Contains("|====5556" + Environment.NewLine, printed);
+            Assert.Contains("The door code is 4471, do not share it." + Environment.NewLine + "===========|", printed);
         }
 
         [Fact]

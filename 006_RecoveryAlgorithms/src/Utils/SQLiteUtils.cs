@@ -52,7 +52,7 @@ namespace RecoveryAlgorithms.Utils
                     }
                     else
                     {
-                        if (GetBit(varIntArray[i], 0) && i == offset + 8) //if 8th byte then all bits must be interpreted as such
+                        if (i == offset + 8) //the 9th byte gives all 8 of its bits, whatever its high bit
                         {
                             value = (value << 8) + varIntArray[i];
                             consumed = true;
