@@ -823,19 +823,29 @@ namespace Interface
         private void EmailThread(object sender, System.ComponentModel.DoWorkEventArgs e, string rate, string mail, string comment)
         {
             // Runs on a BackgroundWorker thread. Port 587 with EnableSsl uses STARTTLS. An
-            // exception here goes to the worker's completion result, which has no handler, so a
-            // failed send is not reported.
-            SmtpClient Sender = new SmtpClient("smtp.gmail.com", 587);
-            Sender.Credentials = new NetworkCredential("feedback.sender@mail.example", "<smtp-password>");
-            Sender.EnableSsl = true;
-            // The body has three lines: the rating, the sender's email and the comment.
-            Sender.Send("feedback.sender@mail.example", "support@vendor.example", "Feedback", rate + "\n" + mail + "\n" + comment);
+            // exception here goes to the worker's completion result, which tells the user.
+            // The mail account is not shipped: it comes from the environment of the machine.
+            string account = Environment.GetEnvironmentVariable("FEEDBACK_SMTP_USER");
+            using (SmtpClient Sender = new SmtpClient("smtp.gmail.com", 587))
+            {
+                Sender.Credentials = new NetworkCredential(account, Environment.GetEnvironmentVariable("FEEDBACK_SMTP_PASSWORD"));
+                Sender.EnableSsl = true;
+                // The body has three lines: the rating, the sender's email and the comment.
+                Sender.Send(account, "support@vendor.example", "Feedback", rate + "\n" + mail + "\n" + comment);
+            }
         }
         private void BackgroundWorkerEmail(string rate, string mail, string comment)
         {
             // A new worker for every send, so several feedback sends can run at once.
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += (object sender, DoWorkEventArgs e) => EmailThread(sender, e, rate, mail, comment);
+            worker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) =>
+            {
+                if (e.Error != null)
+                {
+                    MessageBox.Show("Your feedback could not be sent.\n\nPlease try again!");
+                }
+            };
             worker.RunWorkerAsync();
         }
 
@@ -984,6 +994,8 @@ namespace Interface
             //Instance variable to hold search results
             string[,] dataContacts = new string[1000, 3];
             dataContacts = GetDataContacts();
+            // One row for every contact field and every message, so any number of matches fits.
+            _searchResults = new string[dataContacts.Length + _msg.Values.Sum(list => list.Count), 5];
             //Search for contact matchig
             foreach (string msg in dataContacts)
             {
@@ -1007,7 +1019,7 @@ namespace Interface
                 // advance for every message, including the ones that do not match.
                 foreach (string msg in _msg[key])
                 {
-                    if (msg != null && msg.Contains(searchString) && searchString != "")
+                    if (msg != null && msg.ToLower().Contains(searchString.ToLower()) && searchString != "")
                     {
                         _searchResults[count, 0] = "Message";
                         _searchResults[count, 1] = msg;
@@ -1043,15 +1055,21 @@ namespace Interface
         {
             // Assumes the header panels already have at least three children in the order label,
             // checkbox, third column. The borders added below become index 3, and in stk2 also
-            // index 4, which SetTableHeadForMessages removes again.
+            // index 4, which SetTableHeadForMessages removes again. When the search header is set
+            // already, it is left as it is, so a second search adds no more borders.
+            if (stk1.Children.Count > 3)
+            {
+                return;
+            }
             stk1.Children[2].Visibility = System.Windows.Visibility.Visible;
             stk2.Children[2].Visibility = System.Windows.Visibility.Visible;
             stk2.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
             stk2.Margin = new Thickness(0, 5, 125, 0);
             CheckBox chk = (CheckBox)stk1.Children[1];
             chk.Margin = new Thickness(-80, 0, 0, 0);
-            // The handler is added on every call, so after several searches one click runs it
-            // several times. The end result is still the same checked state.
+            // The handler is added each time the header switches to search, so after several
+            // switches one click runs it several times. The end result is still the same checked
+            // state.
             chk.Click += (sender2, e2) => SearchChckBoxes(sender2, e2, viewer);
             TextBlock txt = (TextBlock)stk1.Children[0];
             txt.Text = "Type";
@@ -1172,7 +1190,7 @@ namespace Interface
             panel1.Children.Clear();
             Border boarder = (Border)grid.Parent;
             boarder.Visibility = System.Windows.Visibility.Visible;
-            StackPanel[] stk = new StackPanel[10000];
+            StackPanel[] stk = new StackPanel[_searchResultsLength];
 
             int r = 231, g = 236, b = 242;
             SolidColorBrush separator = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, Convert.ToByte(r), Convert.ToByte(g), Convert.ToByte(b)));

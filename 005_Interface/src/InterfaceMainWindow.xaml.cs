@@ -386,9 +386,10 @@ namespace Interface
             }
             catch (Exception)
             {
-                // Any failure while building the list is reported as DatabaseFailDisplay instead
-                // of being thrown on the UI thread.
+                // Any failure while building the list is reported as DatabaseFailDisplay and to
+                // the user instead of being thrown on the UI thread.
                 this._mixPanel.BackgroundWorkerMixPanel(this._mixPanel.DatabaseFailDisplay);
+                MessageBox.Show("The recovered messages could not be displayed.\n\nPlease try again!");
             }
         }
 
@@ -439,16 +440,17 @@ namespace Interface
             if (_showOnlyDel == false)
             {
                 // In the full view, list rows and _contacts keep the same order, so SelectedIndex
-                // can index _msg directly.
+                // can index _msg directly. A click with no row selected (SelectedIndex -1) passes
+                // no messages, and the handler then shows nothing.
                 this._handler = (sender, e) =>
-                _uiInterCh.DisplayContactsBox_OnMouseLeftButtonUp(sender, e, DisplayContactsBox, msgTable, _msg[DisplayContactsBox.SelectedIndex], ContBox, MessageFromTextBlock);
+                _uiInterCh.DisplayContactsBox_OnMouseLeftButtonUp(sender, e, DisplayContactsBox, msgTable, DisplayContactsBox.SelectedIndex == -1 ? null : _msg[DisplayContactsBox.SelectedIndex], ContBox, MessageFromTextBlock);
             }
             else
             {
                 // The filtered view must go through _index; indexing _msg by SelectedIndex
                 // directly would show another contact's messages.
                 this._handler = (sender, e) =>
-                _uiInterCh.DisplayContactsBox_OnMouseLeftButtonUp(sender, e, DisplayContactsBox, msgTable, _msg[_index[DisplayContactsBox.SelectedIndex]], ContBox, MessageFromTextBlock);
+                _uiInterCh.DisplayContactsBox_OnMouseLeftButtonUp(sender, e, DisplayContactsBox, msgTable, DisplayContactsBox.SelectedIndex == -1 ? null : _msg[_index[DisplayContactsBox.SelectedIndex]], ContBox, MessageFromTextBlock);
             }
             
             DisplayContactsBox.MouseLeftButtonUp += _handler;
@@ -457,7 +459,10 @@ namespace Interface
             // Do not call Class objects by main thread - thread issues!
             if (_worker.IsBusy)
             {
+                // The cancel path of Worker_DoWork shows the completion dialog, so the scan counts
+                // as completed and a later Display does not show it again.
                 _worker.CancelAsync();
+                _scanCompleted = true;
             }
             else if (_scanCompleted != true)
             {
